@@ -2,12 +2,174 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
-using System.Data.Objects.DataClasses;
+using System.Data.Entity.Core.Objects.DataClasses;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
+using System.Data.Entity.Core.Objects;
+using System.Data.Entity.Core.Metadata.Edm;
+using HelloWorld.Code.DataAccess;
+
+[assembly: EdmSchemaAttribute()]
+[assembly: EdmRelationshipAttribute("MvcDemoModel", "FK_Users_BillingAddresse", "Address", RelationshipMultiplicity.ZeroOrOne, typeof(Address), "User", RelationshipMultiplicity.Many, typeof(User))]
+[assembly: EdmRelationshipAttribute("MvcDemoModel", "FK_Users_ShippingAddresses", "Address", RelationshipMultiplicity.ZeroOrOne, typeof(Address), "User", RelationshipMultiplicity.Many, typeof(User))]
+[assembly: EdmRelationshipAttribute("MvcDemoModel", "FK_Messages_ContactReasons", "ContactReasons", RelationshipMultiplicity.ZeroOrOne, typeof(ContactReason), "Messages", RelationshipMultiplicity.Many, typeof(Message), true)]
+
 namespace HelloWorld.Code.DataAccess
 {
+    public partial class MvcDemoEntities : ObjectContext
+    {
+        public MvcDemoEntities() : base("name=MvcDemoEntities", "MvcDemoEntities")
+        {
+        }
+
+        public ObjectSet<User> Users
+        {
+            get { return base.CreateObjectSet<User>("Users"); }
+        }
+
+        public ObjectSet<Address> Addresses
+        {
+            get { return base.CreateObjectSet<Address>("Addresses"); }
+        }
+
+        public ObjectSet<Message> Messages
+        {
+            get { return base.CreateObjectSet<Message>("Messages"); }
+        }
+
+        public ObjectSet<ContactReason> ContactReasons
+        {
+            get { return base.CreateObjectSet<ContactReason>("ContactReasons"); }
+        }
+
+        public void AddToAddresses(Address address)
+        {
+            base.AddObject("Addresses", address);
+        }
+    }
+
+    [EdmEntityTypeAttribute(NamespaceName="MvcDemoModel", Name="User")]
+    [Serializable()]
+    [DataContractAttribute(IsReference=true)]
+    public class User : EntityObject
+    {
+        private Int32 _UserId;
+        [EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [DataMemberAttribute()]
+        public Int32 UserId
+        {
+            get { return _UserId; }
+            set
+            {
+                if (_UserId != value)
+                {
+                    ReportPropertyChanging("UserId");
+                    _UserId = StructuralObject.SetValidValue(value);
+                    ReportPropertyChanged("UserId");
+                }
+            }
+        }
+        private String _UserName;
+        [EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [DataMemberAttribute()]
+        public String UserName
+        {
+            get { return _UserName; }
+            set
+            {
+                ReportPropertyChanging("UserName");
+                _UserName = StructuralObject.SetValidValue(value, false);
+                ReportPropertyChanged("UserName");
+            }
+        }
+        private String _Password;
+        [EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [DataMemberAttribute()]
+        public String Password
+        {
+            get { return _Password; }
+            set
+            {
+                ReportPropertyChanging("Password");
+                _Password = StructuralObject.SetValidValue(value, false);
+                ReportPropertyChanged("Password");
+            }
+        }
+        /// <summary>
+        /// The number of a HelloWorld.Code.Security.UserRole.
+        /// </summary>
+        private Int32 _Role;
+        [EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [DataMemberAttribute()]
+        public Int32 Role
+        {
+            get { return _Role; }
+            set
+            {
+                ReportPropertyChanging("Role");
+                _Role = StructuralObject.SetValidValue(value);
+                ReportPropertyChanged("Role");
+            }
+        }
+
+        [XmlIgnoreAttribute()]
+        [SoapIgnoreAttribute()]
+        [DataMemberAttribute()]
+        [EdmRelationshipNavigationPropertyAttribute("MvcDemoModel", "FK_Users_BillingAddresse", "Address")]
+        public Address BillingAddress
+        {
+            get { return ((IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<Address>("MvcDemoModel.FK_Users_BillingAddresse", "Address").Value; }
+            set { ((IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<Address>("MvcDemoModel.FK_Users_BillingAddresse", "Address").Value = value; }
+        }
+
+        [XmlIgnoreAttribute()]
+        [SoapIgnoreAttribute()]
+        [DataMemberAttribute()]
+        [EdmRelationshipNavigationPropertyAttribute("MvcDemoModel", "FK_Users_ShippingAddresses", "Address")]
+        public Address ShippingAddress
+        {
+            get { return ((IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<Address>("MvcDemoModel.FK_Users_ShippingAddresses", "Address").Value; }
+            set { ((IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<Address>("MvcDemoModel.FK_Users_ShippingAddresses", "Address").Value = value; }
+        }
+    }
+
+    [EdmEntityTypeAttribute(NamespaceName="MvcDemoModel", Name="ContactReason")]
+    [Serializable()]
+    [DataContractAttribute(IsReference=true)]
+    public class ContactReason : EntityObject
+    {
+        private Int32 _ContactReasonId;
+        [EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [DataMemberAttribute()]
+        public Int32 ContactReasonId
+        {
+            get { return _ContactReasonId; }
+            set
+            {
+                if (_ContactReasonId != value)
+                {
+                    ReportPropertyChanging("ContactReasonId");
+                    _ContactReasonId = StructuralObject.SetValidValue(value);
+                    ReportPropertyChanged("ContactReasonId");
+                }
+            }
+        }
+        private String _ContactReasonText;
+        [EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
+        [DataMemberAttribute()]
+        public String ContactReasonText
+        {
+            get { return _ContactReasonText; }
+            set
+            {
+                ReportPropertyChanging("ContactReasonText");
+                _ContactReasonText = StructuralObject.SetValidValue(value, false);
+                ReportPropertyChanged("ContactReasonText");
+            }
+        }
+    }
+
     [EdmEntityTypeAttribute(NamespaceName="MvcDemoModel", Name="Address")]
     [Serializable()]
     [DataContractAttribute(IsReference=true)]

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Linq.Dynamic;
 using HelloWorld.Code.DataAccess.Paging;
-using System.Data.Objects;
+using System.Data.Entity.Core.Objects;
 
 namespace HelloWorld.Code.DataAccess
 {
