@@ -535,10 +535,11 @@ namespace HelloWorld.Code.DataAccess
             {
                 // An earlier message with the same name and the same subject, each trimmed and
                 // compared ignoring case, is enough to reject this one; only the first match is
-                // fetched.
+                // fetched. Both sides are lowered, since the store drops a StringComparison and
+                // compares trimmed text by case.
                 var similarMessage = context.Messages.FirstOrDefault(m =>
-                    String.Compare(m.Name.Trim(), this.Name.Trim(), StringComparison.InvariantCultureIgnoreCase) == 0
-                    && String.Compare(m.Subject.Trim(), this.Subject.Trim(), StringComparison.InvariantCultureIgnoreCase) == 0);
+                    m.Name.Trim().ToLower() == this.Name.Trim().ToLower()
+                    && m.Subject.Trim().ToLower() == this.Subject.Trim().ToLower());
 
 
                 if (similarMessage != null)
