@@ -86,6 +86,17 @@ namespace HelloWorld.Controllers
                 return PartialView("~/Views/PartialViews/AddressPartialView.cshtml", address);
             }
         }
+
+        public ActionResult ListViewExample()
+        {
+            var model = new UsersListViewModel();
+            model.SetParameters(1, "UserName", "Ascending", Request.QueryString);
+            using (MvcDemoEntities context = new MvcDemoEntities())
+            {
+                model.Items = new Repository<User>(context).Search(model.FilterExpression, model.SortExpression, model.IncludeList, model.CurrentPageNumber, model.PageSize);
+                return View(model);
+            }
+        }
     }
 
 }
