@@ -96,9 +96,6 @@ namespace HelloWorld.Code.DataAccess
                 ReportPropertyChanged("Password");
             }
         }
-        /// <summary>
-        /// The number of a HelloWorld.Code.Security.UserRole.
-        /// </summary>
         private Int32 _Role;
         [EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=false)]
         [DataMemberAttribute()]
