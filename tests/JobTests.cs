@@ -118,6 +118,15 @@ namespace HelloWorld.Tests
             Assert.Equal(error, result.ViewData.ModelState[field].Errors[0].ErrorMessage);
             Assert.Equal(1, Count("SELECT COUNT(*) FROM Messages"));
         }
+
+        [Fact]
+        public void ANameSetAgainKeepsOnlyItsOwnError()
+        {
+            var message = new Message { Name = "Ann" };
+            message.Name = "Bo";
+            message.Name = "Bo Li";
+            Assert.Empty(message["Name"]);
+        }
     }
 
     public class ListTests : SiteTest

@@ -499,7 +499,9 @@ namespace HelloWorld.Code.DataAccess
             // "Ann" or "  Ann  " fails because empty entries are dropped. Only spaces separate
             // words.
             if (string.IsNullOrEmpty(value) || value.Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries).Length < 2)
-                _errors.Add("Name", "Please enter your name and surname");
+                _errors["Name"] = "Please enter your name and surname";
+            else
+                _errors.Remove("Name");
         }
 
         /// <summary>
